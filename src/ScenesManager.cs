@@ -2491,22 +2491,22 @@ public class ScenesManager : MonoBehaviour
         {
             if (Global.COIN >= currentSkillPrices[i])
             {
-                shopSkillButtons[i].GetComponentInChildren<Text>().color = Color.white;
+                shopSkillButtons[i].GetComponentInChildren<Text>(true).color = Color.white;
             }
             else
             {
-                shopSkillButtons[i].GetComponentInChildren<Text>().color = Color.red;
+                shopSkillButtons[i].GetComponentInChildren<Text>(true).color = Color.red;
                 shopSkillButtons[i].onClick.RemoveAllListeners();
             }
         }
 
         if (Global.DIAMOND >= 10)
         {
-            shopDiamondButtons[5].GetComponentInChildren<Text>().color = Color.white;
+            shopDiamondButtons[5].GetComponentInChildren<Text>(true).color = Color.white;
         }
         else
         {
-            shopDiamondButtons[5].GetComponentInChildren<Text>().color = Color.red;
+            shopDiamondButtons[5].GetComponentInChildren<Text>(true).color = Color.red;
             shopDiamondButtons[5].onClick.RemoveAllListeners();
         }
 
