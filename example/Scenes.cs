@@ -260,14 +260,14 @@ public static class Scenes
         Label("Txt_MaxCombo", result);
         Label("Txt_ResultGetCoin", result);
         Label("Txt_ResultGetDiamond", result);
+        // The continue button holds its price (child 0) and its label (child 1).
         GameObject continueButton = PlainButton("Btn_Continue", result);
         continueButton.tag = "Continue";
-        Add<Image>(Obj("Img_ContinueIcon", continueButton));
-        Label("Txt_Continue", continueButton);
-        GameObject need = Obj("Img_NeedContinue", result);
+        GameObject need = Obj("Img_NeedContinue", continueButton);
         Add<Image>(need);
         Add<Image>(Obj("Img_NeedDiamond", need));
         Label("Txt_NeedContinue", need);
+        Label("Txt_Continue", continueButton);
         LabelButton("Btn_Restart", result, "Restart");
         LabelButton("Btn_Title", result, "Title").transform.localPosition = new Vector2(-150, -400);
         LabelButton("Btn_AD", result, "AD").transform.localPosition = new Vector2(150, -400);

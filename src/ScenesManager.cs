@@ -908,7 +908,7 @@ public class ScenesManager : MonoBehaviour
 
             if (remainingTime.Ticks <= 0)
             {
-                shopDiamondButtons[0].GetComponentInChildren<Text>().text = Localization.Instance.GetLocalString("diamond_ad");
+                shopDiamondButtons[0].GetComponentInChildren<Text>(true).text = Localization.Instance.GetLocalString("diamond_ad");
                 shopDiamondButtons[0].onClick.AddListener(delegate ()
                 {
                     unityAdsHelper.ShowRewardedAd("Shop");
@@ -918,7 +918,7 @@ public class ScenesManager : MonoBehaviour
             {
                 // The countdown shows minutes and seconds of the remaining span. For example, 4
                 // min 5 s shows as "04:05".
-                shopDiamondButtons[0].GetComponentInChildren<Text>().text = string.Format("{0:D2}:{1:D2}", remainingTime.Minutes, remainingTime.Seconds);
+                shopDiamondButtons[0].GetComponentInChildren<Text>(true).text = string.Format("{0:D2}:{1:D2}", remainingTime.Minutes, remainingTime.Seconds);
             }
         }
 
