@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
+using Spine.Unity;
 using Xunit;
 
 /// <summary>One test a job, played through the example's scenes as the player does.</summary>
@@ -208,7 +209,12 @@ public class JobTests
         Assert.Equal("TAP TO START", play.Text("Txt_TapToStart"));
         Assert.Null(GameObject.Find("Pnl_ReadyGo"));
 
+        SkeletonAnimation skeleton = Play.Player.GetComponent<SkeletonAnimation>();
+        Assert.Equal("booger_wait", skeleton.AnimationState.GetCurrent(0).animation);
+        Assert.Matches("^booger_(red|blue)$", skeleton.Skeleton.skin);
+
         play.Do("tap\nframes 180");
+        Assert.Equal("booger_start", skeleton.AnimationState.GetCurrent(0).animation);
         Assert.Equal("Ready", GameObject.Find("Pnl_ReadyGo").GetComponent<Animator>().state);
         Assert.Null(play.Text("Txt_TapToStart"));
         Assert.True(float.Parse(play.Text("Txt_Meter"), CultureInfo.InvariantCulture) > 50);
@@ -219,6 +225,8 @@ public class JobTests
         play.Do("frames 30");
         Assert.Equal("Fever_Start", GameObject.Find("Pnl_Fever").GetComponent<Animator>().state);
         Assert.True(Play.Player.GetComponent<Rigidbody2D>().velocity.y > 80);
+        play.Do("frames 90");
+        Assert.Equal("booger_fever", skeleton.AnimationState.GetCurrent(0).animation);
 
         // After the fever the bar pulls the player sideways; a diamond falling onto the player is
         // picked up, and a tap inside a zone is a combo jump.
@@ -229,6 +237,11 @@ public class JobTests
         diamond.transform.position = next;
         play.Do("frames 2");
         Assert.Equal("1", play.Text("Txt_GameDiamond"));
+        GameObject.Find("ItemControl").GetComponent<ItemControl>().ItemEnable();
+        GameObject item = Engine.ActiveObjects().Last(o => o.name.StartsWith("Item_"));
+        item.transform.position = (Vector2)Play.Player.transform.position + Play.Player.GetComponent<Rigidbody2D>().velocity * Engine.FixedStep;
+        play.Do("frames 2");
+        Assert.True(item == null);
         float edge = 3.3f - 1.5f * CharController.comboZoneScalePerStage[0] - 0.4f;
         play.Until(() => Math.Abs(Play.Player.transform.position.x) > edge + 0.1f);
         play.Do("tap\nframes 1");
@@ -252,6 +265,7 @@ public class JobTests
         Assert.Equal(coins + "\\n(+" + coins + ")", play.Text("Txt_ResultGetCoin"));
         Assert.Equal("0\\n(+0)", play.Text("Txt_ResultGetDiamond"));
         Assert.Null(play.Text("Txt_Meter"));
+        Assert.Equal("booger_death", Play.Player.GetComponent<SkeletonAnimation>().AnimationState.GetCurrent(0).animation);
 
         play.Restart();
         play.Do("click Shop");
