@@ -312,7 +312,6 @@ public static class Scenes
         subBackground.scrollSpeed = -0.002f;
         subBackground.isLeftMoving = !isUp;
         subBackground.isUpMoving = isUp;
-        subBackground.isSubBG = true;
     }
 
     private static void Zone(string name, GameObject area, int side, float width, bool sprite)

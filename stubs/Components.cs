@@ -35,9 +35,8 @@ namespace UnityEngine
         {
             if (type == typeof(TextAsset))
             {
-                string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(folder, path)))
-                    ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(folder, path)), Path.GetFileName(path) + ".*").FirstOrDefault()
-                    : null;
+                string directory = Path.GetDirectoryName(Path.Combine(folder, path));
+                string file = Directory.Exists(directory) ? Directory.GetFiles(directory, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
                 return file == null ? null : new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
             }
             if (type == typeof(GameObject)) return Engine.LoadPrefab(path);

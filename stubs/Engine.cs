@@ -22,7 +22,7 @@ namespace UnityEngine
 
         private static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         private static readonly Dictionary<string, Func<GameObject>> prefabBuilders = new Dictionary<string, Func<GameObject>>();
-        internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        private static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         internal static readonly List<SceneData> scenes = new List<SceneData>();
         private static readonly List<(string name, bool additive)> pendingLoads = new List<(string, bool)>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -32,7 +32,7 @@ namespace UnityEngine
         private static SceneData building;
         private static bool buildingAsset;
 
-        public static int frameCount { get; private set; }
+        private static int frameCount;
 
         internal static SceneData ActiveScene { get { return scenes.FirstOrDefault(); } }
         internal static SceneData BuildTarget { get { return buildingAsset ? null : building ?? ActiveScene; } }

@@ -27,7 +27,7 @@ namespace UnityEngine.Advertisements
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum InitializationFailureReason { PurchasingUnavailable }
 

@@ -130,7 +130,8 @@ public class JobTests
     {
         Play play = new Play();
         play.Saved("DIAMOND", 10);
-        play.Do("click Shop\nclick Btn_DiamondRightArrow");
+        play.Do("click Shop");
+        Assert.DoesNotContain("Exception", play.Do("click Btn_DiamondRightArrow\nframes 2"));
         Assert.Equal("10 diamonds to 1,000 coins", play.Text("Txt_DiamondToCoinLabel"));
 
         play.Do("click Btn_DiamondToCoin\nclick Btn_Confirm");
