@@ -235,7 +235,7 @@ public class CharController : MonoBehaviour
                 {
                     // A tap counts only while playing, not over UI, and not during fever, continue
                     // or a combo hold. Only the first new touch in a frame is used.
-                    if (!LocalManager.isGameOver && !LocalManager.isPause && !EventSystem.current.IsPointerOverGameObject(i) && !isFever && !isContinue && !isComboTouching)
+                    if (!LocalManager.isGameOver && !LocalManager.isPause && !EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId) && !isFever && !isContinue && !isComboTouching)
                     {
                         if (Input.GetTouch(i).phase == TouchPhase.Began)
                         {

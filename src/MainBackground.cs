@@ -36,7 +36,7 @@ public class MainBackground : MonoBehaviour {
 		}
 
 		// A vertical offset of 1 or more means one full texture height has scrolled, which ends
-		// the stage; stage is capped at 7.
+		// the stage; stage is capped at 7, and the last stage changes nothing more.
 		if (GetComponent<Renderer>().material.mainTextureOffset.y >= 1f) {
 			// Stage 변경
 			if (CharController.stage < 7) {
@@ -46,10 +46,10 @@ public class MainBackground : MonoBehaviour {
 					ScenesManager.comboAreaBackObject [0].SetActive (false);
 					ScenesManager.comboAreaBackObject [1].SetActive (false);
 				}
-			}
 
-			CharController.isStageChangging = true;
-			CharController.isSubBackgroundChangging = true;
+				CharController.isStageChangging = true;
+				CharController.isSubBackgroundChangging = true;
+			}
 		}
 
 		if (CharController.isStageChangging) {

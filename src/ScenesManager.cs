@@ -870,6 +870,12 @@ public class ScenesManager : MonoBehaviour
 
     private void Update()
     {
+        // On the title, Start sets uiPanels only once the UI scene has loaded, a frame or two later.
+        if (SceneManager.GetSceneByName("Title").isLoaded && uiPanels == null)
+        {
+            return;
+        }
+
         // GetKey stays true for every frame the key is held. The one-second LockTouch stops a
         // single press from both leaving a panel and then quitting on the next frame.
         if (SceneManager.GetSceneByName("Title").isLoaded && Input.GetKey(KeyCode.Escape) && !isLockTouch)
@@ -1333,6 +1339,9 @@ public class ScenesManager : MonoBehaviour
         // Flags and canvases change before time stops; the pause screen itself does not depend on
         // scaled time.
         LocalManager.isPause = true;
+        // A continue holds isUITouching until its jump starts; pausing before that must leave
+        // Restart and Title on the pause screen working.
+        isUITouching = false;
         playCanvas.SetActive(false);
         pauseCanvas.SetActive(true);
         Time.timeScale = 0.0f;

@@ -90,7 +90,8 @@ public class SubBGControl : MonoBehaviour {
 		// stays at one digit.
 		int listIndex = int.Parse (subBGObject.name.Substring(subBGObject.name.Length - 1));
 		subBGObject.transform.localPosition = new Vector2 (0, 9f);
-		subBGList.Add (listIndex - 1);
+		// Freed indices go in front, so in stage 1 the empty cell's index 5 stays last.
+		subBGList.Insert (0, listIndex - 1);
 		subBGObject.SetActive (false);
 	}
 }

@@ -49,9 +49,9 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; } = new EventSystem();
 
-        // Whether the touch with that index, handed in by the host, is on the UI.
-        public bool IsPointerOverGameObject(int pointerId) { return pointerId < Input.touchCount && Input.GetTouch(pointerId).overUI; }
-        public bool IsPointerOverGameObject() { return Enumerable.Range(0, Input.touchCount).Any(IsPointerOverGameObject); }
+        // Whether the touch with that finger id, handed in by the host, is on the UI.
+        public bool IsPointerOverGameObject(int pointerId) { return Enumerable.Range(0, Input.touchCount).Any(i => Input.GetTouch(i).fingerId == pointerId && Input.GetTouch(i).overUI); }
+        public bool IsPointerOverGameObject() { return Enumerable.Range(0, Input.touchCount).Any(i => Input.GetTouch(i).overUI); }
     }
 }
 

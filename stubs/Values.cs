@@ -137,6 +137,7 @@ namespace UnityEngine
     public struct Touch
     {
         public TouchPhase phase;
+        public int fingerId;
         internal bool overUI;
     }
 
@@ -151,7 +152,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return false; }
 
         /// <summary>Host: a touch that begins in the next frame, on the UI or off it.</summary>
-        public static void AddTouch(bool overUI) { touches.Add(new Touch { phase = TouchPhase.Began, overUI = overUI }); }
+        public static void AddTouch(bool overUI) { touches.Add(new Touch { phase = TouchPhase.Began, fingerId = touches.Count, overUI = overUI }); }
 
         /// <summary>Host: a key held during the next frame.</summary>
         public static void HoldKey(KeyCode key) { keys.Add(key); }

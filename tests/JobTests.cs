@@ -249,6 +249,18 @@ public class JobTests
 
         Assert.Equal("1", play.Text("Txt_ComboValue"));
         Assert.Equal("COMBO", play.Text("Txt_ComboName"));
+
+        // A sub-background piece that drifts off is freed and can be placed again, while stage 1
+        // keeps holding back its empty cell.
+        SubBGControl subBGControl = GameObject.Find("SubBGControl").GetComponent<SubBGControl>();
+        for (int i = 0; i < 10; i++)
+        {
+            subBGControl.SubBGEnable();
+        }
+        GameObject piece = Engine.ActiveObjects().First(o => o.name.StartsWith("SubBG_Stage_1_"));
+        subBGControl.SubBGDisable(piece);
+        subBGControl.SubBGEnable();
+        Assert.True(piece.activeSelf);
     }
 
     [Fact]
@@ -300,6 +312,11 @@ public class JobTests
         Assert.Null(play.Text("Txt_Continue"));
         play.Restart();
         Assert.Equal(diamonds - 5, Global.DIAMOND);
+
+        // Pausing while the player shrinks still lets the pause screen restart the run.
+        play.PlayUntilGameOver();
+        play.Do("click Continue\nframes 10\nclick Btn_Pause\nclick PauseRestart\nframes 60");
+        Assert.Equal("TAP TO START", play.Text("Txt_TapToStart"));
     }
 
     [Fact]
