@@ -50,7 +50,8 @@ public class SubBGControl : MonoBehaviour {
 		if (subBGStage == 1 && subBGList.Count == 1) {
 			return;
 		}
-		if (subBGStage >= 2 && subBGList.Count == 0) {
+		// subBGs holds stages 1 to 6; the last stage, 7, places no pieces.
+		if ((subBGStage >= 2 && subBGList.Count == 0) || subBGStage > 6) {
 			return;
 		}
 
