@@ -483,7 +483,7 @@ public class CharController : MonoBehaviour
                 Analytics.CustomEvent(eventName, analyticsParamater);
                 gpgsActivation.ReportLeaderboard("score", score);
                 gpgsActivation.ReportLeaderboard("m", (int)maxMeter);
-                gpgsActivation.ReportLeaderboard("combo", (int)maxComboCount);
+                gpgsActivation.ReportLeaderboard("combo", maxComboCount);
                 gpgsActivation.SaveData();
             }
         }

@@ -180,7 +180,7 @@ public class ScenesManager : MonoBehaviour
 
         // Set Camera
         float defaultRatio = 1280.0f / 720.0f;
-        float targetRatio = (float)Screen.height / (float)Screen.width;
+        float targetRatio = (float)Screen.height / Screen.width;
         if (defaultRatio < targetRatio)
         {
             Camera.main.transform.localScale = new Vector3(defaultRatio / targetRatio, 1.0f, 1.0f);

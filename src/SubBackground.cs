@@ -30,9 +30,9 @@ public class SubBackground : MonoBehaviour {
 		subBackgroundHorizontalMaterials = new Material[6];
 		subBackgroundVerticalMaterials = new Material[6];
 		for (int i = 0; i < 6; i++) {
-			subBackgroundHorizontalMaterials [i] = (Material)Resources.Load<Material>(string.Format ("Materials/Background_Level0{0}_H", i + 1));
+			subBackgroundHorizontalMaterials [i] = Resources.Load<Material>(string.Format ("Materials/Background_Level0{0}_H", i + 1));
 			if (i != 2 && i != 5) {
-				subBackgroundVerticalMaterials[i] = (Material)Resources.Load<Material>(string.Format ("Materials/Background_Level0{0}_V", i + 1));
+				subBackgroundVerticalMaterials[i] = Resources.Load<Material>(string.Format ("Materials/Background_Level0{0}_V", i + 1));
 			}
 		}
 
