@@ -1007,13 +1007,13 @@ public class ScenesManager : MonoBehaviour
     {
         // Localization keys take the form tutorial_<page>_<text>, both two-digit and 1-based. For
         // example, the second text on page 3 reads "tutorial_03_02".
-        Text[] tempTexts = imageTutorialObjects[imageTutorialPage - 1].GetComponentsInChildren<Text>();
+        Text[] pageTexts = imageTutorialObjects[imageTutorialPage - 1].GetComponentsInChildren<Text>();
 
-        for (int t = 0; t < tempTexts.Length; ++t)
+        for (int t = 0; t < pageTexts.Length; ++t)
         {
             // The strings store a literal backslash-n, which is turned into a real line break
             // here.
-            tempTexts[t].text = Localization.Instance.GetLocalString(string.Format("tutorial_{0:D2}_{1:D2}", imageTutorialPage, t + 1)).Replace("\\n", Environment.NewLine);
+            pageTexts[t].text = Localization.Instance.GetLocalString(string.Format("tutorial_{0:D2}_{1:D2}", imageTutorialPage, t + 1)).Replace("\\n", Environment.NewLine);
         }
     }
 
@@ -2132,7 +2132,7 @@ public class ScenesManager : MonoBehaviour
 
         // The old name is copied before Global.CHARACTER_NAME changes. The restored button's
         // listener then re-equips the character it belongs to, not the new one.
-        string tempString = Global.CHARACTER_NAME;
+        string previousCharacterName = Global.CHARACTER_NAME;
 
         shopCharacterButtons[Global.CHARACTER_EQUIPPED].transform.GetChild(0).GetComponent<Image>().gameObject.SetActive(false);
         shopCharacterButtons[Global.CHARACTER_EQUIPPED].GetComponentInChildren<Text>().rectTransform.offsetMin = Vector2.zero;
@@ -2140,7 +2140,7 @@ public class ScenesManager : MonoBehaviour
         shopCharacterButtons[Global.CHARACTER_EQUIPPED].GetComponentInChildren<Text>().text = Localization.Instance.GetLocalString("character_swap");
         shopCharacterButtons[Global.CHARACTER_EQUIPPED].onClick.RemoveAllListeners();
         shopCharacterButtons[Global.CHARACTER_EQUIPPED].onClick.AddListener(delegate () {
-            EquipItem(tempString);
+            EquipItem(previousCharacterName);
         });
 
         switch (name)
